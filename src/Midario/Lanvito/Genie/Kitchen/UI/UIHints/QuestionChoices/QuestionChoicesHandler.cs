@@ -1,6 +1,5 @@
 using Elsa.Studio.Contracts;
 using Microsoft.AspNetCore.Components;
-using Elsa.Studio.UIHints.Multitext.Components;
 using Elsa.Studio.Models;
 
 namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices;

@@ -1,8 +1,6 @@
 using Elsa.Api.Client.Extensions;
 using Elsa.Api.Client.Resources.ActivityDescriptors.Enums;
 using Elsa.Api.Client.Resources.ActivityDescriptors.Models;
-using Elsa.Api.Client.Shared.Models;
-using Elsa.Studio.Workflows.Designer.Providers;
 using Elsa.Studio.Workflows.Domain.Contexts;
 using Elsa.Studio.Workflows.Domain.Providers;
 using Midario.Lanvito.Genie.Interfaces.HumanInteraction.QuestionFromAgent;
