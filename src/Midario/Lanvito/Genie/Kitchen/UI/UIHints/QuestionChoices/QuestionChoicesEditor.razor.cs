@@ -143,10 +143,11 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
 
         private void OnAddClicked()
         {
-            // The default key counts from the current size, so after a delete it can repeat an
-            // existing key, e.g. keys "Option 1" and "Option 3" with two rows give "Option 3"
-            // again.
-            var @case = new OptionRecord() { Key = $"Option {Items.Count + 1}", DisplayText = "", StyleHint = default };
+            // The default key counts from the current size and skips keys in use, so after a delete
+            // it does not repeat one, e.g. keys "Option 1" and "Option 3" with two rows give "Option 4".
+            var number = Items.Count + 1;
+            while (Items.Any(i => i.Key == $"Option {number}")) number++;
+            var @case = new OptionRecord() { Key = $"Option {number}", DisplayText = "", StyleHint = default };
 
             Items.Add(@case);
             _caseBeingAdded = @case;

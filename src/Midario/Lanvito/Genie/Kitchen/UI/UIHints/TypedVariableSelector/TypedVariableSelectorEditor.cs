@@ -34,9 +34,8 @@ public class TypedVariableSelectorEditor : StudioComponentBase
             // between "[[" and the next ']' so it can be compared with variable type names.
             if (inputTypeName.Contains("[[Midario"))
             {
-                // The +2 skips the two opening brackets; the search text differs from the one
-                // tested above, so IndexOf can return -1 here.
-                var x = inputTypeName.IndexOf("[[Illu") + 2;
+                // The +2 skips the two opening brackets.
+                var x = inputTypeName.IndexOf("[[Midario") + 2;
                 var y = inputTypeName.IndexOf(']', x) - x;
                 inputTypeName = inputTypeName.Substring(x, y);
             }
