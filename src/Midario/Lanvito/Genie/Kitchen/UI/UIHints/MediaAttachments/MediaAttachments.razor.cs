@@ -22,13 +22,13 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.MediaAttachments
             "Object"
         ];
 
-        private MediaAttachmentRecord? _caseBeingEdited = null;
-        private MediaAttachmentRecord? _caseBeingAdded = null;
+        private MediaAttachmentRecord? _attachmentBeingEdited = null;
+        private MediaAttachmentRecord? _attachmentBeingAdded = null;
         /// <summary>
         /// Only one row may be added or edited at a time; the Add button is disabled while either
         /// is in progress.
         /// </summary>
-        private bool DisableAddButton => _caseBeingEdited != null || _caseBeingAdded != null;
+        private bool DisableAddButton => _attachmentBeingEdited != null || _attachmentBeingAdded != null;
 
         private MudTable<MediaAttachmentRecord>? _table;
         public ICollection<MediaAttachmentRecord> Items { get; set; } = new List<MediaAttachmentRecord>();
@@ -92,8 +92,8 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.MediaAttachments
         {
             // Both flags are cleared before saving, so the Add button is enabled again whether
             // this commit ended an add or an edit.
-            _caseBeingAdded = null;
-            _caseBeingEdited = null;
+            _attachmentBeingAdded = null;
+            _attachmentBeingEdited = null;
             await SaveChangesAsync();
             StateHasChanged();
         }
@@ -103,7 +103,7 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.MediaAttachments
             var maRecord = (MediaAttachmentRecord)obj;
             // A detached copy of the values before editing, because the bound inputs write
             // straight into the row; cancel restores from this snapshot.
-            _caseBeingEdited = new MediaAttachmentRecord {AltText = maRecord.AltText, Url = maRecord.Url, Type = maRecord.Type, ShowInline = maRecord.ShowInline};;
+            _attachmentBeingEdited = new MediaAttachmentRecord {AltText = maRecord.AltText, Url = maRecord.Url, Type = maRecord.Type, ShowInline = maRecord.ShowInline};
             StateHasChanged();
         }
         
@@ -111,11 +111,11 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.MediaAttachments
         {
             // A cancelled new row is removed and the removal saved, since adding it already put it
             // into Items.
-            if (_caseBeingAdded != null)
+            if (_attachmentBeingAdded != null)
             {
-                Items.Remove(_caseBeingAdded);
+                Items.Remove(_attachmentBeingAdded);
                 await SaveChangesAsync();
-                _caseBeingAdded = null;
+                _attachmentBeingAdded = null;
                 StateHasChanged();
             }
             else
@@ -123,18 +123,18 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.MediaAttachments
                 // Without a snapshot the text fields fall back to empty and the type to Image,
                 // while ShowInline keeps its current value.
                 var maRecord = (MediaAttachmentRecord)obj;
-                maRecord.AltText = _caseBeingEdited?.AltText ?? "";
-                maRecord.Url = _caseBeingEdited?.Url ?? "";
-                maRecord.Type = _caseBeingEdited?.Type ?? MediaType.Image;
-                maRecord.ShowInline = _caseBeingEdited?.ShowInline ?? maRecord.ShowInline;
-                _caseBeingEdited = null;
+                maRecord.AltText = _attachmentBeingEdited?.AltText ?? "";
+                maRecord.Url = _attachmentBeingEdited?.Url ?? "";
+                maRecord.Type = _attachmentBeingEdited?.Type ?? MediaType.Image;
+                maRecord.ShowInline = _attachmentBeingEdited?.ShowInline ?? maRecord.ShowInline;
+                _attachmentBeingEdited = null;
                 StateHasChanged();
             }
         }
 
-        private async Task OnDeleteClicked(MediaAttachmentRecord switchCase)
+        private async Task OnDeleteClicked(MediaAttachmentRecord maRecord)
         {
-            Items.Remove(switchCase);
+            Items.Remove(maRecord);
             await SaveChangesAsync();
         }
 
@@ -149,7 +149,7 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.MediaAttachments
             };
 
             Items.Add(mediaAttachment);
-            _caseBeingAdded = mediaAttachment;
+            _attachmentBeingAdded = mediaAttachment;
 
             // The table renders the new row only after this handler returns, so switching it into
             // edit mode is deferred until after that render; InvokeAsync puts the call back on the

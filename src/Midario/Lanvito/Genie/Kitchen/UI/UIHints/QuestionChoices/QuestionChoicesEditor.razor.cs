@@ -18,8 +18,8 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
     public partial class QuestionChoicesEditor : StudioComponentBase
     {
         private readonly string[] _uiSyntaxes = { "Literal", "Object" };
-        private OptionRecord? _caseBeingEdited;
-        private OptionRecord? _caseBeingAdded;
+        private OptionRecord? _optionBeingEdited;
+        private OptionRecord? _optionBeingAdded;
         private MudTable<OptionRecord>? _table;
         private ICollection<OptionRecord> Items { get; set; } = new List<OptionRecord>();
         
@@ -30,7 +30,7 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
         /// <summary>
         /// Only one row may be added or edited at a time.
         /// </summary>
-        private bool DisableAddButton => _caseBeingEdited != null || _caseBeingAdded != null;
+        private bool DisableAddButton => _optionBeingEdited != null || _optionBeingAdded != null;
 
         protected override void OnParametersSet()
         {
@@ -86,8 +86,8 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
         {
             // Clearing both markers before saving re-enables the Add button once the commit
             // finishes.
-            _caseBeingAdded = null;
-            _caseBeingEdited = null;
+            _optionBeingAdded = null;
+            _optionBeingEdited = null;
             
             await SaveChangesAsync();
             
@@ -96,15 +96,15 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
 
         private void OnRowEditPreview(object obj)
         {
-            var switchCase = (OptionRecord)obj;
+            var optionRecord = (OptionRecord)obj;
 
             // Snapshot the row before editing, because the editing template binds directly to the
             // live record; cancel copies these values back.
-            _caseBeingEdited = new OptionRecord
+            _optionBeingEdited = new OptionRecord
             {
-                Key = switchCase.Key,
-                DisplayText = switchCase.DisplayText,
-                StyleHint = switchCase.StyleHint
+                Key = optionRecord.Key,
+                DisplayText = optionRecord.DisplayText,
+                StyleHint = optionRecord.StyleHint
             };
             StateHasChanged();
         }
@@ -113,31 +113,31 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
         {
             // A row still being added has no prior state to restore, so cancelling removes it and
             // saves, rather than reverting fields.
-            if(_caseBeingAdded != null)
+            if(_optionBeingAdded != null)
             {
-                Items.Remove(_caseBeingAdded);
+                Items.Remove(_optionBeingAdded);
                 await SaveChangesAsync();
-                _caseBeingAdded = null;
+                _optionBeingAdded = null;
                 StateHasChanged();
                 return;
             }
             
-            var switchCase = (OptionRecord)obj;
+            var optionRecord = (OptionRecord)obj;
             
             // With no snapshot, cancel resets the row to empty text and the default style hint
             // instead of keeping the edits.
-            switchCase.DisplayText = _caseBeingEdited?.DisplayText ?? "";
-            switchCase.Key = _caseBeingEdited?.Key ?? "";
-            switchCase.StyleHint = _caseBeingEdited?.StyleHint ?? default;
+            optionRecord.DisplayText = _optionBeingEdited?.DisplayText ?? "";
+            optionRecord.Key = _optionBeingEdited?.Key ?? "";
+            optionRecord.StyleHint = _optionBeingEdited?.StyleHint ?? default;
             
-            _caseBeingEdited = null;
+            _optionBeingEdited = null;
             
             StateHasChanged();
         }
 
-        private async Task OnDeleteClicked(OptionRecord switchCase)
+        private async Task OnDeleteClicked(OptionRecord optionRecord)
         {
-            Items.Remove(switchCase);
+            Items.Remove(optionRecord);
             await SaveChangesAsync();
         }
 
@@ -147,17 +147,17 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
             // it does not repeat one, e.g. keys "Option 1" and "Option 3" with two rows give "Option 4".
             var number = Items.Count + 1;
             while (Items.Any(i => i.Key == $"Option {number}")) number++;
-            var @case = new OptionRecord() { Key = $"Option {number}", DisplayText = "", StyleHint = default };
+            var optionRecord = new OptionRecord() { Key = $"Option {number}", DisplayText = "", StyleHint = default };
 
-            Items.Add(@case);
-            _caseBeingAdded = @case;
+            Items.Add(optionRecord);
+            _optionBeingAdded = optionRecord;
                 
             // The one-millisecond delay lets the table render the new row before it is put into
             // edit mode; calling SetEditingItem in the same pass would target a row the table has
             // not drawn yet.
             Task.Delay(1).ContinueWith(_ => InvokeAsync(() =>
             {
-                _table?.SetEditingItem(@case);
+                _table?.SetEditingItem(optionRecord);
                 StateHasChanged();
             }));
         }
