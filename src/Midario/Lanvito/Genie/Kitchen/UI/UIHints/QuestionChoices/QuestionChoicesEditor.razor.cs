@@ -57,9 +57,7 @@ namespace Midario.Lanvito.Genie.Kitchen.UI.UIHints.QuestionChoices
 
         private IEnumerable<OptionStyleHints> GetStyleHints()
         {
-            // The cast yields null if the runtime returns a non-enum-typed array, and the select
-            // would then fail to enumerate.
-            return Enum.GetValuesAsUnderlyingType<OptionStyleHints>() as OptionStyleHints[];
+            return Enum.GetValues<OptionStyleHints>();
         }
 
         private OptionRecord Map(Option option) => new()
