@@ -24,13 +24,13 @@ public class QuestionChoicesPortProvider : ActivityPortProviderBase
         {
             PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
         };
-        options.Converters.Add((new JsonStringEnumConverter()));
-        var qs=new List<Option>();
+        options.Converters.Add(new JsonStringEnumConverter());
+        var questionOptions = new List<Option>();
         // Options that fail to deserialize are logged, and the step falls back to having no option
         // paths instead of failing.
         try
         {
-            qs = context.Activity.GetProperty<List<Option>>(options, "options") ?? new List<Option>();
+            questionOptions = context.Activity.GetProperty<List<Option>>(options, "options") ?? new List<Option>();
         }
         catch (Exception)
         {
@@ -40,11 +40,11 @@ public class QuestionChoicesPortProvider : ActivityPortProviderBase
 
         var allowFreeText=context.Activity.GetProperty("allowFreeResponse")?.ToString();
 
-        foreach (var question in qs)
+        foreach (var option in questionOptions)
         {
             // The option key serves as both the port name and its label, so two options with the
             // same key produce duplicate ports.
-            ports.Add(new Port { Name = question.Key, DisplayName = question.Key, Type = PortType.Flow });
+            ports.Add(new Port { Name = option.Key, DisplayName = option.Key, Type = PortType.Flow });
         }
 
         // The flag is compared as text, case-insensitively, so both a boolean true and the string
