@@ -35,9 +35,9 @@ public class TypedVariableSelectorEditor : StudioComponentBase
             if (inputTypeName.Contains("[[Midario"))
             {
                 // The +2 skips the two opening brackets.
-                var x = inputTypeName.IndexOf("[[Midario") + 2;
-                var y = inputTypeName.IndexOf(']', x) - x;
-                inputTypeName = inputTypeName.Substring(x, y);
+                var start = inputTypeName.IndexOf("[[Midario") + 2;
+                var length = inputTypeName.IndexOf(']', start) - start;
+                inputTypeName = inputTypeName.Substring(start, length);
             }
         }
     }
@@ -142,7 +142,7 @@ public class TypedVariableSelectorEditor : StudioComponentBase
         }
     }
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         var inputDescriptor = EditorContext.InputDescriptor;
         var label = inputDescriptor.DisplayName;
@@ -151,16 +151,16 @@ public class TypedVariableSelectorEditor : StudioComponentBase
         // The search box appears only for more than ten items.
         var enableSearch = _items.Count > 10;
 
-        __builder.OpenComponent<MudExtensions.MudSelectExtended<SelectListItem>>(0);
-        __builder.AddComponentParameter(1, "Label", label);
-        __builder.AddComponentParameter(2, "Variant", MudBlazor.Variant.Outlined);
-        __builder.AddComponentParameter(3, "HelperText", description);
-        __builder.AddComponentParameter(4, "Margin", MudBlazor.Margin.Dense);
-        __builder.AddComponentParameter(5, "Value", selectedValue);
-        __builder.AddComponentParameter(6, "SearchBox", enableSearch);
-        __builder.AddComponentParameter(7, "ItemCollection", _items);
-        __builder.AddComponentParameter(8, "ToStringFunc", (Func<SelectListItem?, string>)(item => item?.Text ?? ""));
-        __builder.AddComponentParameter(9, "ValueChanged", EventCallback.Factory.Create<SelectListItem?>(this, OnValueChanged));
-        __builder.CloseComponent();
+        builder.OpenComponent<MudExtensions.MudSelectExtended<SelectListItem>>(0);
+        builder.AddComponentParameter(1, "Label", label);
+        builder.AddComponentParameter(2, "Variant", MudBlazor.Variant.Outlined);
+        builder.AddComponentParameter(3, "HelperText", description);
+        builder.AddComponentParameter(4, "Margin", MudBlazor.Margin.Dense);
+        builder.AddComponentParameter(5, "Value", selectedValue);
+        builder.AddComponentParameter(6, "SearchBox", enableSearch);
+        builder.AddComponentParameter(7, "ItemCollection", _items);
+        builder.AddComponentParameter(8, "ToStringFunc", (Func<SelectListItem?, string>)(item => item?.Text ?? ""));
+        builder.AddComponentParameter(9, "ValueChanged", EventCallback.Factory.Create<SelectListItem?>(this, OnValueChanged));
+        builder.CloseComponent();
     }
 }
