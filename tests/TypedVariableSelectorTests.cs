@@ -28,6 +28,8 @@ public class TypedVariableSelectorTests : KitchenTestContext
 
         choices[1].Click();
 
+        // The select hands on its value asynchronously.
+        cut.WaitForAssertion(() => Assert.NotNull(Activity["answer"]));
         var stored = Activity["answer"]!["expression"]!["value"]!;
         Assert.Equal("v1", stored["id"]!.ToString());
         Assert.Equal("MainCourse", stored["name"]!.ToString());
@@ -39,6 +41,7 @@ public class TypedVariableSelectorTests : KitchenTestContext
         var cut = RenderPicker("Question", "String");
         OpenChoices(cut).Single().Click();
 
+        cut.WaitForAssertion(() => Assert.NotNull(Activity["question"]));
         var expression = Activity["question"]!["expression"]!;
         Assert.Equal("Liquid", expression["type"]!.ToString());
         Assert.Equal("{{ Variables.MainCourseQuestion }}", expression["value"]!.ToString());
