@@ -77,8 +77,15 @@ public abstract class KitchenTestContext : BunitContext, IAsyncLifetime
     // A row shows its edit button first and its delete button last; a row being edited shows commit, then cancel.
     protected static void Edit(IRenderedComponent<IComponent> cut, int row) => cut.FindAll("tbody tr")[row].QuerySelector("td button")!.Click();
     protected static void Delete(IRenderedComponent<IComponent> cut, int row) => cut.FindAll("tbody tr")[row].QuerySelector("td:last-child button")!.Click();
-    protected static void Commit(IRenderedComponent<IComponent> cut) => EditingRowButtons(cut)[0].Click();
-    protected static void Cancel(IRenderedComponent<IComponent> cut) => EditingRowButtons(cut)[1].Click();
+    protected static void Commit(IRenderedComponent<IComponent> cut) => FinishEditing(cut, 0);
+    protected static void Cancel(IRenderedComponent<IComponent> cut) => FinishEditing(cut, 1);
+
+    // The table may finish a commit or cancel after the click returns, so wait until no row is being edited.
+    private static void FinishEditing(IRenderedComponent<IComponent> cut, int button)
+    {
+        EditingRowButtons(cut)[button].Click();
+        cut.WaitForState(() => cut.FindAll("tbody input").Count == 0);
+    }
     private static IHtmlCollection<IElement> EditingRowButtons(IRenderedComponent<IComponent> cut) =>
         cut.FindAll("tbody tr").First(r => r.QuerySelector("input") != null).QuerySelectorAll("td:first-child button");
     protected static string Cell(IRenderedComponent<IComponent> cut, int row, int column) => cut.FindAll("tbody tr")[row].Children[column].TextContent.Trim();
